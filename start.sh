@@ -11,6 +11,7 @@ mcs -nologo -target:library -r:System.Web.dll -out:"$SITE_ROOT/bin/obout_ComboBo
 
 RUN=$(mktemp -d)
 mkdir -p "$RUN/tmp"
+chmod 755 "$RUN" && chmod 777 "$RUN/tmp" # nginx workers may run as another user
 cat > "$RUN/nginx.conf" <<CONF
 daemon off;
 pid $RUN/nginx.pid;

@@ -73,6 +73,7 @@ public partial class z_admin_modules_WebLinks : System.Web.UI.UserControl
                 tbOrder.Text = order_id;
                 litClicks.Text = ccount;
                 tbDescription.Text = description;
+                cbActive.Checked = dr["active"].NullToFalseValue();
 
                 if (ddlThumbnail.Items.FindByValue(thumbnail) != null)
                 {
