@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -63,6 +64,15 @@ public partial class z_admin_Default : System.Web.UI.Page
             if (allowedModules.Contains(item.Key))
                 addMenuLink(item.Value, "Default.aspx?m=" + item.Key);
         }
+
+        if (!allowedModules.Contains("extender")) return;
+
+        // ExtenderManager empties this cache when the extenders change.
+        DataTable extenders = Session["extenders"] as DataTable;
+        if (extenders == null)
+            Session["extenders"] = extenders = ZAdmin.Extenders.GetExtenders(true);
+        foreach (DataRow dr in extenders.Rows)
+            addMenuLink(dr["title"].ToString(), "Default.aspx?m=extender&id=" + dr["id"]);
     }
 
     private void addMenuLink(string text, string url)
