@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 
@@ -24,6 +25,14 @@ namespace Utils
         private static void Register(Page page, string script)
         {
             page.ClientScript.RegisterStartupScript(page.GetType(), script, script, true);
+        }
+    }
+
+    public static class Misc
+    {
+        public static bool IsValidEmail(string email)
+        {
+            return Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
         }
     }
 

@@ -100,7 +100,6 @@ namespace Obout.ComboBox
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            Page.RegisterRequiresPostBack(this);
             ViewState["SelectedValue"] = SelectedValue;
         }
 

@@ -241,7 +241,8 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
                         return (false);
                     }
 
-                    if (email2.ToLower() == email.ToLower())
+                    if (email2.ToLower() == email.ToLower() &&
+                        username2.ToLower() != this.webUsers.SelectedValue.Trim().ToLower())
                     {
                         Utils.JavaScript.Alert("This E-Mail address already exists!", this.Page);
                         return (false);
