@@ -83,6 +83,7 @@ public class GalleriesTests
         Assert.False(File.Exists(GalleryFile("hill.jpg")));
         Assert.True(File.Exists(GalleryFile("lake.jpg")));
         Assert.Empty(client.Options("ddlGalleries"));
+        Assert.DoesNotContain("lbDeletePic", client.Html); // no image of the deleted gallery is left
 
         client.Set("tboxName", "Winter");
         await client.Post("btnAdd");

@@ -209,6 +209,8 @@ public class z_admin_modules_Galleries : System.Web.UI.UserControl
             {
                 dt.Rows.Clear();
                 this.ViewState["images_gallery"] = dt;
+                this.dlImagesInGallery.DataSource = dt;
+                this.dlImagesInGallery.DataBind();
             }
 
             return;
