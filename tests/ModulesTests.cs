@@ -24,7 +24,8 @@ public class ModulesTests
     public async Task AdministratorManagesModulesAndSetsPublishedProperties()
     {
         File.WriteAllText(Widget("Clock"), "<%@ Control Language=\"C#\" %>\n<script runat=\"server\">\n" +
-            "[PublishedProperty(true)] public string Caption { get; set; }\n</script>\n<p>Widget says: <%= Caption %></p>");
+            "[PublishedProperty(true)] public string Caption { get; set; }\n" +
+            "[PublishedProperty(true)] public int Repeat { get; set; }\n</script>\n<p>Widget says: <%= Caption %></p>");
         File.WriteAllText(Widget("Plain"), "<%@ Control Language=\"C#\" %><p>Plain widget</p>");
         File.WriteAllText(Widget("Spare"), "<%@ Control Language=\"C#\" %><p>Spare widget</p>");
         var client = await site.LoginAsAdmin();
@@ -48,7 +49,13 @@ public class ModulesTests
         await client.Get("z-admin/" + preview.Replace("&amp;", "&"));
         Assert.Contains("Widget says: </p>", client.Html);
         client.Set("Caption", "Hello");
+        client.Set("Repeat", "2");
         await client.Post("btnApply");
+        Assert.Contains("Widget says: Hello", client.Html);
+        client.Set("Caption", "Bye");
+        client.Set("Repeat", "");
+        await client.Post("btnApply");
+        Assert.Equal(new[] { "Please enter valid value for Repeat." }, client.Alerts);
         Assert.Contains("Widget says: Hello", client.Html);
 
         await client.Get("z-admin/Default.aspx?m=modules");
@@ -59,7 +66,7 @@ public class ModulesTests
         client.Set("tbModuleName", "Clock widget");
         await client.Post("btnSave");
         Assert.Equal(new[] { "Module changed!" }, client.Alerts);
-        Assert.Equal("Clock widget|Caption=Hello", site.Sql($"SELECT name, propertydata FROM modules WHERE id = {clock}"));
+        Assert.Equal("Clock widget|Caption=Hello&Repeat=2", site.Sql($"SELECT name, propertydata FROM modules WHERE id = {clock}"));
 
         await client.Get("z-admin/" + preview.Replace("&amp;", "&"));
         Assert.Equal("Hello", client.Value("Caption"));

@@ -55,9 +55,16 @@ public partial class z_admin_modules_ModulePreview : System.Web.UI.Page
         foreach (PropertyInfo property in publishedProperties)
         {
             string value = ((TextBox)phProperties.FindControl(property.Name)).Text.Trim();
+            try { Convert.ChangeType(value, property.PropertyType); }
+            catch (Exception)
+            {
+                Utils.JavaScript.Alert("Please enter valid value for " + property.Name + ".", this);
+                return;
+            }
             values[property.Name] = value;
-            setProperty(property, value);
         }
+        foreach (PropertyInfo property in publishedProperties)
+            setProperty(property, values[property.Name]);
         Session["ModulePropertyData"] = values.ToString();
     }
 
