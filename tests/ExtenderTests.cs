@@ -45,12 +45,21 @@ public class ExtenderTests
         await client.Get($"z-admin/Default.aspx?m=extender&id={id}");
         Assert.DoesNotContain("Hello from the extender", client.Html);
 
+        File.WriteAllText(Extender("Other"), "<%@ Control Language=\"C#\" %>");
+        await Register(client, "Greeter copy", "Hello");
+        string copy = site.Sql("SELECT id FROM extenders WHERE title = 'Greeter copy'");
+        await client.Change("ddlExtender", copy);
+        await client.Post("btnDelete");
+        Assert.True(File.Exists(Extender("Hello"))); // Greeter still uses it
+
         await client.Get("z-admin/Default.aspx?m=extenders");
         await client.Change("ddlExtender", id);
         Assert.True(client.Checked("cbDisabled"));
+        client.Set("ddlAscx", "Other"); // changed, not saved
         await client.Post("btnDelete");
         Assert.Equal(new[] { "Extender deleted!" }, client.Alerts);
         Assert.False(File.Exists(Extender("Hello")));
+        Assert.True(File.Exists(Extender("Other")));
         Assert.Equal("", site.Sql($"SELECT id FROM extenders WHERE id = {id}"));
     }
 

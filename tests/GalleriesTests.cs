@@ -54,7 +54,10 @@ public class GalleriesTests
     public async Task AdministratorBuildsRenamesAndDeletesAGallery()
     {
         var client = await site.LoginAsAdmin();
+        foreach (string file in Directory.GetFiles(Path.GetDirectoryName(GalleryFile("x"))!)) File.Delete(file);
         await client.Get("z-admin/Default.aspx?m=galleries");
+        await client.Post("btnBindImages"); // no image in the folder yet
+        Assert.Empty(client.Options("ddlImage"));
         await Upload(client, "hill.png");
         await client.Get("z-admin/Default.aspx?m=galleries");
         await Upload(client, "lake.png");
@@ -78,6 +81,7 @@ public class GalleriesTests
         Assert.Equal(new[] { "Gallery changed!" }, client.Alerts);
         Assert.Equal("Holiday|hill.jpg[01];", site.Sql("SELECT name, images FROM galleries"));
 
+        client.Set("tboxName", "Autumn"); // the selected gallery is deleted, not the one named in the box
         await client.Post("btnDeleteAll");
         Assert.Equal(new[] { "Gallery and images deleted!" }, client.Alerts);
         Assert.False(File.Exists(GalleryFile("hill.jpg")));
@@ -87,6 +91,7 @@ public class GalleriesTests
 
         client.Set("tboxName", "Winter");
         await client.Post("btnAdd");
+        client.Set("tboxName", "Autumn");
         await client.Post("btnDelete");
         Assert.Equal(new[] { "Gallery deleted!" }, client.Alerts);
         Assert.Equal("", site.Sql("SELECT name FROM galleries"));

@@ -95,6 +95,8 @@ public class WebLinksAndMailTests
         Assert.Equal("office@example.com", client.Value("tboxEmail2"));
         Assert.Equal("mail.example.com", client.Value("tboxMailServer"));
         Assert.Equal("mailer", client.Value("tboxUsername"));
-        Assert.Equal("s3cret", client.Value("tboxPassword"));
+        Assert.DoesNotContain("s3cret", client.Html);
+        await client.Post("btnSave"); // the empty password box keeps the stored password
+        Assert.Equal("s3cret", site.Sql("SELECT value FROM configuration WHERE key = 'mail_password'"));
     }
 }

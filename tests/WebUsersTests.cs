@@ -1,3 +1,4 @@
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -52,8 +53,13 @@ public class WebUsersTests
         await client.Post("btnDisplayUser");
         Assert.Equal("johnny", client.Value("tbUsername"));
         Assert.Equal("john@example.com", client.Value("tbEmail"));
-        Assert.Equal("secret1", client.Value("tbPassword"));
+        Assert.DoesNotContain("secret1", client.Html);
+        Assert.DoesNotContain("secret1", Encoding.Latin1.GetString(Convert.FromBase64String(client.Value("__VIEWSTATE"))));
 
+        client.Set("tbEmail", "joanna@example.com");
+        await client.Post("btnSave");
+        Assert.Equal(new[] { "This E-Mail address already exists!" }, client.Alerts);
+        client.Set("tbEmail", "john@example.com");
         client.Set("tbUsername", "johnny2");
         client.Set("tbLastName", "Smith");
         await client.Post("btnSave");

@@ -54,7 +54,7 @@ public class z_admin_modules_AdminLogin : System.Web.UI.UserControl
         }
 
         DataTable role = ZAdmin.RolesLogins.GetRole(user.Rows[0]["role"].NullToZero());
-        string allowedModules = role.Rows[0]["allow"].ToString().Trim();
+        string allowedModules = role.Rows.Count > 0 ? role.Rows[0]["allow"].ToString().Trim() : "";
         bool disabled = user.Rows[0]["disabled"].NullToFalseValue();
 
         if (disabled)

@@ -253,8 +253,8 @@ public partial class z_admin_modules_ExtenderManager : System.Web.UI.UserControl
     }// btnSave_Click
 
     /// <summary>
-    /// The file name is taken from the ASCX dropdown before the reload, because bindData resets
-    /// that dropdown's selection.
+    /// The file name is the deleted extender's stored ascx, taken before the reload. The file stays
+    /// when another extender still uses it.
     /// </summary>
     protected void btnDelete_Click(object sender, EventArgs e)
     {
@@ -268,13 +268,17 @@ public partial class z_admin_modules_ExtenderManager : System.Web.UI.UserControl
         int selected_id = ddlExtender.SelectedValue.Trim().ToInt32();
 
         // ascx file of the deleted extender
-        string file_to_delete = ddlAscx.SelectedIndex != -1 ? ddlAscx.SelectedItem.Text.Trim() : null;
+        string file_to_delete = null;
+        foreach (DataRow dr in ZAdmin.Extenders.GetExtenders(false).Rows)
+            if (dr["id"].ToString().Trim() == selected_id.ToString()) file_to_delete = dr["ascx"].ToString().Trim();
 
         // delete extender
         ZAdmin.Extenders.DeleteExtender(selected_id);
 
         // reload list
         bindData();
+        foreach (DataRow dr in (ViewState["extenders"] as DataTable).Rows)
+            if (dr["ascx"].ToString().Trim() == file_to_delete) file_to_delete = null;
 
         // delete ascx file
         if (file_to_delete != null)

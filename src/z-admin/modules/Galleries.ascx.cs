@@ -148,6 +148,9 @@ public class z_admin_modules_Galleries : System.Web.UI.UserControl
 
     protected void btnAddImage_Click(object sender, ImageClickEventArgs e)
     {
+        // no image in the folder
+        if (this.ddlImage.SelectedIndex == -1) return;
+
         string file = this.ddlImage.SelectedItem.Text.Trim();
         DataTable dt = this.ViewState["images_gallery"] as DataTable;
 
@@ -361,7 +364,7 @@ public class z_admin_modules_Galleries : System.Web.UI.UserControl
             return;
         }
 
-        string name = this.tboxName.Text.Trim();
+        string name = this.ddlGalleries.SelectedValue.Trim();
         ZAdmin.Galleries.DeleteGallery(name);
 
         // bind refreshed ddlGalleries
@@ -381,7 +384,7 @@ public class z_admin_modules_Galleries : System.Web.UI.UserControl
             return;
         }
 
-        string name = this.tboxName.Text.Trim();
+        string name = this.ddlGalleries.SelectedValue.Trim();
 
         DataTable dt = this.ViewState["images_gallery"] as DataTable;
 

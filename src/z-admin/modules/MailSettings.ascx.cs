@@ -22,8 +22,6 @@ public partial class z_admin_modules_MailSettings : System.Web.UI.UserControl
                                Rows[0]["value"].ToString().Trim();
         string username = ZAdmin.Configuration.GetConfigurationValue("mail_user").
                                Rows[0]["value"].ToString().Trim();
-        string password = ZAdmin.Configuration.GetConfigurationValue("mail_password").
-                               Rows[0]["value"].ToString().Trim();
 
         // server email configurations
         try
@@ -40,9 +38,7 @@ public partial class z_admin_modules_MailSettings : System.Web.UI.UserControl
 
         tboxMailServer.Text = server;
         tboxUsername.Text = username;
-        // A password TextBox does not render Text, so the stored value is written into the value
-        // attribute to show it.
-        tboxPassword.Attributes["value"] = password;
+        // The stored password is not written into the page; the password box stays empty.
     }//Page_Load
 
     protected void btnSave_Click(object sender, EventArgs e)
@@ -67,9 +63,11 @@ public partial class z_admin_modules_MailSettings : System.Web.UI.UserControl
         string emailValue = email + ";" + email2;
         string server = tboxMailServer.Text.Trim();
         string username = tboxUsername.Text.Trim();
-        // If the browser posts the prefilled value attribute back, an untouched field keeps the
-        // stored password; if it arrives empty, the password is saved empty.
+        // An empty password box keeps the stored password.
         string password = tboxPassword.Text.Trim();
+        if (password.Length == 0)
+            password = ZAdmin.Configuration.GetConfigurationValue("mail_password").
+                              Rows[0]["value"].ToString().Trim();
 
         ZAdmin.Configuration.UpdateKey("mail_addr", emailValue, false);
         ZAdmin.Configuration.UpdateKey("mail_server", server, false);

@@ -277,17 +277,17 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
             if (File.Exists(path))
             {
                 try { File.Delete(path); }
-                catch { }
+                catch { JavaScript.Alert("File [" + file2del + "] couldn't be deleted.", this.Page); }
             }
             if (File.Exists(pathcs))
             {
                 try { File.Delete(pathcs); }
-                catch { }
+                catch { JavaScript.Alert("File [" + file2delcs + "] couldn't be deleted.", this.Page); }
             }
             if (File.Exists(pathvb))
             {
                 try { File.Delete(pathvb); }
-                catch { }
+                catch { JavaScript.Alert("File [" + file2delvb + "] couldn't be deleted.", this.Page); }
             }
         }
         string id = ddlModules.SelectedValue.Trim();
@@ -330,17 +330,17 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
         if (File.Exists(path))
         {
             try { File.Delete(path); }
-            catch { }
+            catch { JavaScript.Alert("File [" + file2del + "] couldn't be deleted.", this.Page); }
         }
         if (File.Exists(pathcs))
         {
             try { File.Delete(pathcs); }
-            catch { }
+            catch { JavaScript.Alert("File [" + file2delcs + "] couldn't be deleted.", this.Page); }
         }
         if (File.Exists(pathvb))
         {
             try { File.Delete(pathvb); }
-            catch { }
+            catch { JavaScript.Alert("File [" + file2delvb + "] couldn't be deleted.", this.Page); }
         }
         BindFiles();
         ddlAscx_SelectedIndexChanged(null, null);

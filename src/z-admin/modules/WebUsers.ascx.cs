@@ -138,7 +138,6 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
         foreach (DataRow row in dt.Rows)
         {
             string username = row["username"].ToString().Trim();
-            string password = row["password"].ToString().Trim();
             string email = row["email"].ToString().Trim();
             string first = row["first"].ToString().Trim();
             string last = row["last"].ToString().Trim();
@@ -149,8 +148,6 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
             if (username != username_to_edit) continue;
 
             this.tbUsername.Text = username;
-            this.tbPassword.Attributes["value"] = password;
-            this.tbPassword2.Attributes["value"] = password;
             this.tbFirstName.Text = first;
             this.tbLastName.Text = last;
             this.tbEmail.Text = email;
@@ -233,20 +230,18 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
             }
             else
             {
-                if (username.ToLower() != this.webUsers.SelectedValue.Trim().ToLower())
+                if (username.ToLower() != this.webUsers.SelectedValue.Trim().ToLower() &&
+                    username2.ToLower() == username.ToLower())
                 {
-                    if (username2.ToLower() == username.ToLower())
-                    {
-                        Utils.JavaScript.Alert("This Username already exists!", this.Page);
-                        return (false);
-                    }
+                    Utils.JavaScript.Alert("This Username already exists!", this.Page);
+                    return (false);
+                }
 
-                    if (email2.ToLower() == email.ToLower() &&
-                        username2.ToLower() != this.webUsers.SelectedValue.Trim().ToLower())
-                    {
-                        Utils.JavaScript.Alert("This E-Mail address already exists!", this.Page);
-                        return (false);
-                    }
+                if (email2.ToLower() == email.ToLower() &&
+                    username2.ToLower() != this.webUsers.SelectedValue.Trim().ToLower())
+                {
+                    Utils.JavaScript.Alert("This E-Mail address already exists!", this.Page);
+                    return (false);
                 }
             }
         }
@@ -281,6 +276,12 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
             Utils.JavaScript.Alert("Please select User you wish to change.", this.Page);
             return;
         }
+
+        // Empty password boxes keep the user's stored password, which the page does not show.
+        if (this.tbPassword.Text.Trim().Length == 0 && this.tbPassword2.Text.Trim().Length == 0)
+            foreach (DataRow row in (this.ViewState["users"] as DataTable).Rows)
+                if (row["username"].ToString().Trim() == this.webUsers.SelectedValue.Trim())
+                    this.tbPassword.Text = this.tbPassword2.Text = row["password"].ToString().Trim();
 
         string username = this.tbUsername.Text.Trim();
         string password = this.tbPassword.Text.Trim();
