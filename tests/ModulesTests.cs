@@ -77,6 +77,11 @@ public class ModulesTests
         await client.Post("btnDelete");
         Assert.Equal(new[] { "Clock widget" }, client.Options("ddlModules"));
         Assert.True(File.Exists(Widget("Plain")));
+        await AddModule(client, "Clock copy", "Clock");
+        await client.Change("ddlModules", client.OptionValue("ddlModules", "Clock copy"));
+        await client.Post("btnDeleteAll");
+        Assert.True(File.Exists(Widget("Clock"))); // Clock widget still uses it
+        await client.Change("ddlAscx", "Plain"); // changed, not saved
         await client.Post("btnDeleteAll");
         Assert.Empty(client.Options("ddlModules"));
         Assert.False(File.Exists(Widget("Clock")));

@@ -265,9 +265,16 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
             JavaScript.Alert("Please select module to delete.", this.Page);
             return;
         }
-        if (ddlAscx.SelectedIndex > -1)
+        // the module's own file, kept when another module uses it too
+        string modfile = null;
+        DataTable modules = Modules.GetModules();
+        foreach (DataRow dr in modules.Rows)
+            if (dr["id"].ToString().Trim() == ddlModules.SelectedValue.Trim()) modfile = dr["filename"].ToString().Trim();
+        foreach (DataRow dr in modules.Rows)
+            if (dr["id"].ToString().Trim() != ddlModules.SelectedValue.Trim() && dr["filename"].ToString().Trim() == modfile) modfile = null;
+        if (modfile != null)
         {
-            string file2del = ddlAscx.SelectedValue.Trim() + ".ascx";
+            string file2del = modfile + ".ascx";
             string file2delcs = file2del + ".cs";
             string file2delvb = file2del + ".vb";
 
