@@ -267,18 +267,19 @@ public partial class z_admin_modules_ExtenderManager : System.Web.UI.UserControl
 
         int selected_id = ddlExtender.SelectedValue.Trim().ToInt32();
 
-        // ascx file of the deleted extender
+        // ascx file of the deleted extender, kept when another extender uses it too
         string file_to_delete = null;
-        foreach (DataRow dr in ZAdmin.Extenders.GetExtenders(false).Rows)
+        DataTable extenders = ZAdmin.Extenders.GetExtenders(false);
+        foreach (DataRow dr in extenders.Rows)
             if (dr["id"].ToString().Trim() == selected_id.ToString()) file_to_delete = dr["ascx"].ToString().Trim();
+        foreach (DataRow dr in extenders.Rows)
+            if (dr["id"].ToString().Trim() != selected_id.ToString() && dr["ascx"].ToString().Trim() == file_to_delete) file_to_delete = null;
 
         // delete extender
         ZAdmin.Extenders.DeleteExtender(selected_id);
 
         // reload list
         bindData();
-        foreach (DataRow dr in (ViewState["extenders"] as DataTable).Rows)
-            if (dr["ascx"].ToString().Trim() == file_to_delete) file_to_delete = null;
 
         // delete ascx file
         if (file_to_delete != null)

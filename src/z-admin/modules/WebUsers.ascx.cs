@@ -124,8 +124,6 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
         this.tbPassword.Text = "";
         this.tbPassword2.Text = "";
         this.tbUsername.Text = "";
-        this.tbPassword.Attributes["value"] = "";
-        this.tbPassword2.Attributes["value"] = "";
         this.ddlGroup.SelectedIndex = 0;
         this.cbDisabled.Checked = false;
         this.tbComment.Text = "";
