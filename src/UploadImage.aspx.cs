@@ -45,7 +45,7 @@ public partial class UploadImage : System.Web.UI.Page
 
         byte[] byteArray = Imaging.ResizeImageWithAspect(desiredWidth, fuThumbnail.FileBytes, fileName, Server.MapPath("~/temp/"), false);
 
-        string ymsrc = sessionValue.ToString().Trim().Slash();
+        string ymsrc = sessionValue.Trim().Slash();
         string fnameNoext = Path.GetFileNameWithoutExtension(fileName);
         string fname = fnameNoext + ".jpg";
         if (File.Exists(Server.MapPath("~" + ymsrc + fnameNoext + ".jpg")))

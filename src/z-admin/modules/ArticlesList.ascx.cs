@@ -47,8 +47,6 @@ public partial class z_admin_modules_ArticlesList : System.Web.UI.UserControl
     {
 
         string name = tbName.Text.Trim();
-        // The result is not used here; the callers compute it again when saving.
-        string cols = this.getSelectedColumns();
         string leading = tbLeading.Text.Trim();
         string intro = tbIntro.Text.Trim();
         string columns = tbColumns.Text.Trim();

@@ -41,7 +41,7 @@ public partial class z_admin_modules_ExtenderLoader : System.Web.UI.UserControl
             System.Web.UI.Control control = null;
             try
             {
-                control = (System.Web.UI.Control)this.LoadControl(
+                control = this.LoadControl(
                                                                 ViewState["control_to_load"].ToString()
                                                               );
             }

@@ -69,7 +69,7 @@ public partial class z_admin_modules_ExtenderManager : System.Web.UI.UserControl
 
             // sid is a list position, not an extender id. A position past the end throws in the
             // SelectedIndex setter, and the empty catch ignores it.
-            string extender_sid = Request.QueryString["sid"].ToString().Trim();
+            string extender_sid = Request.QueryString["sid"].Trim();
             if (extender_sid.IsInteger())
             {
                 try

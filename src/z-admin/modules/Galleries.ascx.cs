@@ -130,8 +130,6 @@ public class z_admin_modules_Galleries : System.Web.UI.UserControl
             this.Session["uploaded_pic"] = null;
             if (this.Session["uploaded_pic_ext"] != null)
             {
-                string format = this.Session["uploaded_pic_ext"].ToString().Trim().ToLower();
-
                 // check existance...
                 if (this.ddlImage.Items.FindByText(fullname) != null)
                 {

@@ -96,7 +96,7 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
         moduleFrame.Attributes["src"] = "modules/ModulePreview.aspx?module=" + modid + "&file=" + modfile;
         litInfoArea.Visible = false;
 
-        Control ctlObj = (Control)LoadControl("~/widgets/custom/" + modfile + ".ascx");
+        Control ctlObj = LoadControl("~/widgets/custom/" + modfile + ".ascx");
         ReflectionEase.Sniffer snif = new ReflectionEase.Sniffer(ctlObj);
         System.Reflection.PropertyInfo[] props = snif.GetPublicProperties();
         List<System.Reflection.PropertyInfo> publishedProps = new List<System.Reflection.PropertyInfo>();
@@ -158,7 +158,6 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
         {
             return;
         }
-        string file = ddlAscx.SelectedValue.Trim();
     }
 
     protected void btnSave_Click(object sender, EventArgs e)
@@ -221,7 +220,6 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
         for (int i = 0; i < ddlModules.Items.Count; i++)
         {
             string modName = ddlModules.Items[i].Text.Trim();
-            string chkid = ddlModules.Items[i].Value.Trim();
             if (modName.ToLower() == name.ToLower())
             {
                 nonUniqueName = true;

@@ -209,7 +209,6 @@ public class z_admin_modules_WebUsers : System.Web.UI.UserControl
         foreach (DataRow row in dt.Rows)
         {
             string username2 = row["username"].ToString().Trim();
-            string password2nd = row["password"].ToString().Trim();
             string email2 = row["email"].ToString().Trim();
 
             if (forNewUser)
