@@ -45,20 +45,20 @@ public partial class UploadImage : System.Web.UI.Page
 
         byte[] byteArray = Imaging.ResizeImageWithAspect(desiredWidth, fuThumbnail.FileBytes, fileName, Server.MapPath("~/temp/"), false);
 
-        string ymsrc = sessionValue.Trim().Slash();
+        string virtualPath = sessionValue.Trim().Slash();
         string fnameNoext = Path.GetFileNameWithoutExtension(fileName);
         string fname = fnameNoext + ".jpg";
-        if (File.Exists(Server.MapPath("~" + ymsrc + fnameNoext + ".jpg")))
+        if (File.Exists(Server.MapPath("~" + virtualPath + fnameNoext + ".jpg")))
         {
-            int qq = 1;
-            while (File.Exists(Server.MapPath("~" + ymsrc + fnameNoext + "(" + qq.ToString() + ").jpg")))
+            int number = 1;
+            while (File.Exists(Server.MapPath("~" + virtualPath + fnameNoext + "(" + number.ToString() + ").jpg")))
             {
-                qq++;
+                number++;
             }
-            fname = fnameNoext + "(" + qq.ToString() + ").jpg";
+            fname = fnameNoext + "(" + number.ToString() + ").jpg";
         }
-        ymsrc = "~" + ymsrc + fname;
-            using (FileStream fs = new FileStream(Server.MapPath(ymsrc), FileMode.CreateNew, FileAccess.ReadWrite))
+        virtualPath = "~" + virtualPath + fname;
+            using (FileStream fs = new FileStream(Server.MapPath(virtualPath), FileMode.CreateNew, FileAccess.ReadWrite))
         {
             fs.Write(byteArray, 0, byteArray.Length);
         }

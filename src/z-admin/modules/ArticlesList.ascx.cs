@@ -153,11 +153,11 @@ public partial class z_admin_modules_ArticlesList : System.Web.UI.UserControl
                                 ";".ToCharArray(),
                                 StringSplitOptions.RemoveEmptyEntries
                                 );
-        foreach (string splt in split)
+        foreach (string columnId in split)
         {
-            if (lbColumns.Items.FindByValue(splt) != null)
+            if (lbColumns.Items.FindByValue(columnId) != null)
             {
-                lbColumns.Items.FindByValue(splt).Selected = true;
+                lbColumns.Items.FindByValue(columnId).Selected = true;
             }
         }
     }// setCategories

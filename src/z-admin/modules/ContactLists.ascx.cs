@@ -110,11 +110,11 @@ public partial class z_admin_modules_ContactLists : System.Web.UI.UserControl
     }
     private bool badName(string name)
     {
-        string vset = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+        string validChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
         foreach (char c in name.ToUpper())
         {
             string cs = c.ToString();
-            if (!vset.Contains(cs)) { return true; }
+            if (!validChars.Contains(cs)) { return true; }
         }
         return false;
     }
@@ -192,8 +192,8 @@ public partial class z_admin_modules_ContactLists : System.Web.UI.UserControl
         {
             lbVisibility.Items[i].Selected = false;
         }
-        string[] vassign = visibles.Split(';');
-        foreach (string s in vassign)
+        string[] values = visibles.Split(';');
+        foreach (string s in values)
         {
             if (lbVisibility.Items.FindByValue(s.Trim()) != null)
             {

@@ -134,8 +134,8 @@ public partial class z_admin_modules_ModuleManager : System.Web.UI.UserControl
         string file = "";
         foreach (DataRow dr in dt.Rows)
         {
-            string careid = dr["id"].ToString().Trim();
-            if (careid == id)
+            string rowId = dr["id"].ToString().Trim();
+            if (rowId == id)
             {
                 name = dr["name"].ToString().Trim();
                 desc = dr["description"].ToString().Trim();
